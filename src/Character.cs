@@ -415,18 +415,16 @@ public class Character : MonoBehaviour {
 	/// </summary>
 	public void SpeedUpLayDownTime(float amount) {
 		if(Time.fixedTime < _timeUntilStandUp) {
-			// The Max clamp never lets the deadline pass the current time, so a tap can shorten
-			// the wait at most down to zero.
-			_timeUntilStandUp -= Mathf.Max(0.0f, _timeUntilStandUp - Time.fixedTime - amount);
+			// A tap takes the amount off the wait; the Max clamp never lets the deadline pass the
+			// current time, so the wait shortens at most down to zero.
+			_timeUntilStandUp = Mathf.Max(Time.fixedTime, _timeUntilStandUp - amount);
 		}
 	}
 
 	public void SlowDownLayDownTime(float amount) {
 		if(Time.fixedTime < _timeUntilStandUp) {
-			// The Min clamp means the deadline is extended only when the new value stays at or
-			// below the current time; while the deadline is more than the amount ahead, nothing
-			// changes.
-			_timeUntilStandUp += Mathf.Min(0.0f, _timeUntilStandUp - Time.fixedTime + amount);
+			// While the deadline lies ahead, it moves on by the whole amount.
+			_timeUntilStandUp += amount;
 		}
 	}
 
