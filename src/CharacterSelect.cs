@@ -111,8 +111,9 @@ public class CharacterSelect : MonoBehaviour {
 		if (this.committed1 && this.committed2)
 		{
 			MainMenu mainMenu = FindObjectOfType<MainMenu>();
-			mainMenu.StartGame(this.skin1[p1Index],
-			                   this.skin2[this.p2Index]);
+			MyCharacterSelections selections = FindObjectOfType<MyCharacterSelections>();
+			mainMenu.StartGame(selections.playerPrefab1,
+			                   selections.playerPrefab2);
 		}
 
 		// Actualize UI elements.

@@ -24,4 +24,23 @@ public class MenuTests : Play {
 		Assert.NotNull(GameObject.Find("CharacterSelect"));
 		Assert.Null(GameObject.Find("TitleScreen"));
 	}
+
+	[Fact]
+	public void MatchStartsWithTheFightersThePlayersCommittedTo() {
+		Load("MainMenu");
+		Step("1 Joy1Punch");
+		Step("1");
+		Character[] fighters = Object.FindObjectOfType<CharacterSelect>().skin1;
+		// Left from the first icon wraps to the last and right from there to the first; player 1
+		// commits to the second and moves on.
+		foreach(string line in new[] { "1 Joystick1XAxisKeyboardLeft", "1 Joystick1XAxisKeyboardRight", "1 Joystick1XAxisKeyboardRight", "1 Joy1Kick", "1 Joystick1XAxisKeyboardRight" }) {
+			Step(line);
+			Step("1");
+		}
+		Step("1 Joy2Punch");
+		Step("1");
+		GameController gc = Object.FindObjectOfType<GameController>();
+		Assert.Equal(fighters[1].name + "(Clone)", gc.Player1.name);
+		Assert.Equal(fighters[2].name + "(Clone)", gc.Player2.name);
+	}
 }
