@@ -42,6 +42,89 @@ public class FightTests : Play {
 	}
 
 	[Fact]
+	public void MatchStartSpawnsTheSelectedOrAvailableFighters() {
+		StartMatch();
+		Assert.Equal(gc.availableCharacters[0].name + "(Clone)", p1.name);
+		Assert.Equal(gc.availableCharacters[1].name + "(Clone)", p2.name);
+		Assert.Equal(1, p1.PlayerNumber);
+		Assert.Equal(2, p2.PlayerNumber);
+		Assert.Equal(GameObject.Find("PlayerSpawnPoint1").transform.position, p1.transform.position);
+		Assert.Equal(GameObject.Find("PlayerSpawnPoint2").transform.position, p2.transform.position);
+
+		Load("Scene1");
+		gc = Object.FindObjectOfType<GameController>();
+		gc.timeScale = 0.5f;
+		MyCharacterSelections selections = new GameObject("MyCharacterSelections").AddComponent<MyCharacterSelections>();
+		selections.playerPrefab1 = gc.availableCharacters[2];
+		selections.playerPrefab2 = gc.availableCharacters[0];
+		Step("1");
+		Assert.Equal(gc.availableCharacters[2].name + "(Clone)", gc.Player1.name);
+		Assert.Equal(gc.availableCharacters[0].name + "(Clone)", gc.Player2.name);
+		Assert.False(selections);
+		Assert.Equal(0.5f, Time.timeScale);
+	}
+
+	[Fact]
+	public void WalkingMovesTurnsRunsAndBrakes() {
+		StartMatch();
+		// The x input is mirrored: left pushes toward +x.
+		Step("20 Joystick1XAxisKeyboardLeft");
+		Assert.True(p1.transform.position.x > 2.0f);
+		Assert.True(p1.transform.FindChild("JabAttackCollider").position.x > p1.transform.position.x);
+		Assert.Equal("Run", Host.Playing(p1.myAnimation));
+		Assert.Equal(-1.5f, p2.transform.position.x);
+		Step("50");
+		Assert.True(p1.rigidbody.velocity.sqrMagnitude < 0.001f);
+		Assert.Null(Host.Playing(p1.myAnimation));
+	}
+
+	[Fact]
+	public void JabMakesAStandingOpponentReelButNotOneLyingDown() {
+		StartMatch();
+		Close();
+		Jab();
+		Assert.Equal("GetHit", Host.Playing(p2.myAnimation));
+		Assert.False(p2.IsInControl);
+		KnockDown();
+		// Out of the pin zone the punch is a jab; then the fighter lies in its reach.
+		p2.transform.position = new Vector3(-3.0f, 0.0f, 0.0f);
+		Step("1");
+		Step("1 Joy1Punch");
+		Assert.IsType<JabPunchCharacterAction>(p1.CurrentAction);
+		Close();
+		Step("15");
+		Assert.True(p2.IsInControl);
+		Assert.Null(Host.Playing(p2.myAnimation));
+	}
+
+	[Fact]
+	public void HookLandsOnAStandingOpponent() {
+		StartMatch();
+		p1.transform.position = new Vector3(-0.4f, 0.0f, 0.0f);
+		Step("1");
+		Step("1 Joy2Punch");
+		Step("10");
+		Assert.IsType<HookPunchCharacterAction>(p2.CurrentAction);
+		Assert.Equal("GetHit", Host.Playing(p1.myAnimation));
+		Assert.False(p1.IsInControl);
+	}
+
+	[Fact]
+	public void JumpKickHitsOnceAndPushesTheFightersApart() {
+		StartMatch();
+		// Two hits of the kick's 10 damage would knock player 2 down.
+		p2.startingStandingHealth = 15.0f;
+		Step("18 Joystick1XAxisKeyboardRight");
+		Step("1 Joystick1XAxisKeyboardRight Joy1Kick");
+		Step("8");
+		Assert.Equal("GetHit", Host.Playing(p2.myAnimation));
+		Assert.True(p2.rigidbody.velocity.x < 0.0f);
+		Assert.True(p1.rigidbody.velocity.x > 0.0f);
+		Step("40");
+		Assert.Equal(Character.PlayerState.Walking, p2.State);
+	}
+
+	[Fact]
 	public void KnockedDownFighterLiesFrozenThenStandsUpWeaker() {
 		StartMatch();
 		KnockDown();
@@ -57,6 +140,24 @@ public class FightTests : Play {
 		Until(() => p2.State == Character.PlayerState.Walking);
 		Assert.True(p2.GetComponent<CapsuleCollider>().enabled);
 		Assert.Equal(29.0f, p2.startingStandingHealth);
+	}
+
+	[Fact]
+	public void PinnedFighterIsCountedOutAndTheMenuReturns() {
+		StartMatch();
+		float pinned = 0.0f, won = 0.0f;
+		Character winner = null;
+		gc.OnPinStart += (pinner, target) => pinned = pinner == p1 && target == p2 ? Time.fixedTime : -1.0f;
+		gc.OnMatchWon += w => {
+			winner = w;
+			won = Time.fixedTime;
+		};
+		KnockDown();
+		Step("1 Joy1Punch");
+		Until(() => winner != null);
+		Assert.Same(p1, winner);
+		Assert.InRange(won - pinned, 8.99f, 9.01f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
 	[Fact]
