@@ -307,11 +307,10 @@ public class Character : MonoBehaviour {
 				while(myAnimation.isPlaying) {
 					yield return null;
 				}
-				// The lay-down timer is set only when a Fall animation exists; without one, the
-				// old _timeUntilStandUp is kept and usually lets the fighter stand at once.
 				ResetLayDownTime();
 			} else {
 				yield return new WaitForSeconds(1.0f);
+				ResetLayDownTime();
 			}
 			_isInControl = true;
 			

@@ -26,7 +26,7 @@ public class CharacterSelect : MonoBehaviour {
 	void Update () {
 
 		// Player 1 Inputs
-		if (Input.GetAxis("Joystick1XAxis") < 0 ||
+		if ((Input.GetAxis("Joystick1XAxis") < 0 && p1Sign != -1) ||
 			Input.GetButtonDown("Joystick1XAxisKeyboardLeft"))
 		{
 			this.p1Index -= 1;
@@ -38,7 +38,7 @@ public class CharacterSelect : MonoBehaviour {
 			p1Dirty = true;
 			p1Sign = -1;
 		}
-		else if (Input.GetAxis("Joystick1XAxis") > 0 ||
+		else if ((Input.GetAxis("Joystick1XAxis") > 0 && p1Sign != 1) ||
 				 Input.GetButtonDown("Joystick1XAxisKeyboardRight"))
 		{
 			this.p1Index += 1;
@@ -50,14 +50,15 @@ public class CharacterSelect : MonoBehaviour {
 			this.p1Dirty = true;
 			this.p1Sign = 1;
 		}
-		else
+		else if (Input.GetAxis("Joystick1XAxis") == 0)
 		{
+			// A held stick moves the highlight once; it moves again after coming back to the middle.
 			this.p1Sign = 0;
 
 		}
 
 		// Player 2 Inputs
-		if (Input.GetAxis("Joystick2XAxis") < 0 ||
+		if ((Input.GetAxis("Joystick2XAxis") < 0 && p2Sign != -1) ||
 		    Input.GetButtonDown("Joystick2XAxisKeyboardLeft"))
 		{
 			this.p2Index -= 1;
@@ -68,7 +69,7 @@ public class CharacterSelect : MonoBehaviour {
 			p2Dirty = true;
 			p2Sign = -1;
 		}
-		else if (Input.GetAxis("Joystick2XAxis") > 0 ||
+		else if ((Input.GetAxis("Joystick2XAxis") > 0 && p2Sign != 1) ||
 		         Input.GetButtonDown("Joystick2XAxisKeyboardRight"))
 		{
 			this.p2Index += 1;
@@ -79,7 +80,7 @@ public class CharacterSelect : MonoBehaviour {
 			this.p2Dirty = true;
 			this.p2Sign = 1;
 		}
-		else
+		else if (Input.GetAxis("Joystick2XAxis") == 0)
 		{
 			this.p2Sign = 0;
 		}

@@ -90,12 +90,12 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void StartPin(Character pinner, Character pinned) {
-		StopCoroutine("PinSequence");
+		StopAllCoroutines();
 		StartCoroutine(PinSequence(pinner, pinned));
 	}
 
 	public void BreakPin(Character pinner, Character pinned) {
-		StopCoroutine("PinSequence");
+		StopAllCoroutines();
 		if( OnPinBroken != null ) {
 			OnPinBroken(pinner, pinned);
 		}
@@ -123,6 +123,7 @@ public class GameController : MonoBehaviour {
 		Debug.Log ("three!");
 		
 		yield return new WaitForSeconds(3.0f);
+		if( !pinned.IsPinned ) yield break;
 		if( OnGamePaused != null ) {
 			OnGamePaused();
 		}

@@ -33,6 +33,8 @@ public class PinCharacterAction : CharacterAction {
 	}
 
 	public override bool ShouldBeActivated() {
+		// EndAction turns the pin zone off; it is back on whenever the pin could start again.
+		pinAttackCollider.gameObject.SetActive(true);
 		// Pinning needs a standing, in-control, unpinned attacker and a downed, unpinned target
 		// within the pin zone.
 		if(!_isActive && character.ButtonInputDown1 && character.IsInControl && !character.IsPinned && character.State == Character.PlayerState.Walking && pinTarget != null && pinTarget.State == Character.PlayerState.OnGround && !pinTarget.IsPinned) {
@@ -50,6 +52,7 @@ public class PinCharacterAction : CharacterAction {
         Debug.Log(this + ".StartAction()");
 
 		_isActive = true;
+		Character target = pinTarget;
 
 		if(yourSpeedChangeFactor != 0.0f) {
 			character.rigidbody.velocity = yourSpeedChangeFactor * character.rigidbody.velocity;
@@ -76,7 +79,7 @@ public class PinCharacterAction : CharacterAction {
 		}
 		
 		// The target can leave the zone while the animation plays, which clears pinTarget; in that
-		// case the pinner is put back standing.
+		// case the pinner is put back standing and the target is let go.
 		if(pinTarget == null) {
 			Debug.Log(this + ".StartAction(): something went wrong, I don't have anything to pin now.  Aborting my pin!");
 			_isActive = false;
@@ -86,6 +89,8 @@ public class PinCharacterAction : CharacterAction {
 			character.State = Character.PlayerState.Walking;
 			character.myAnimation.Play("Run");
 			character.myAnimation.Stop();
+			target.IsPinned = false;
+			target.IsInControl = true;
 			yield break;
 		}
 
@@ -94,15 +99,18 @@ public class PinCharacterAction : CharacterAction {
 		
 		GameObject.Find("GameController").GetComponent<GameController>().StartPin(character, pinTarget);
 
-        // A new handler is added on every pin and never removed. Older handlers still run on every
-        // pin break, but they match only their own captured pinner and pinTarget.
-        GameObject.Find("GameController").GetComponent<GameController>().OnPinBroken += delegate(Character pinner, Character pinned) {
-            if (pinner == character && pinned == pinTarget) {
+        // A new handler is added on every pin and removes itself once its own pin is broken; it
+        // matches the target taken at the start, even if that has left the pin zone since.
+        System.Action<Character, Character> onPinBroken = null;
+        onPinBroken = delegate(Character pinner, Character pinned) {
+            if (pinner == character && pinned == target) {
                 Debug.Log(this + "ok, you're free!");
                 character.transform.position = origPos;
                 _isActive = false;
+                GameObject.Find("GameController").GetComponent<GameController>().OnPinBroken -= onPinBroken;
             }
         };
+        GameObject.Find("GameController").GetComponent<GameController>().OnPinBroken += onPinBroken;
 	}
 
 	protected override void Update() {

@@ -161,6 +161,19 @@ public class FightTests : Play {
 	}
 
 	[Fact]
+	public void PinIsCalledOffWhenTheTargetLeavesTheZoneDuringThePinAnimation() {
+		StartMatch();
+		KnockDown();
+		Vector3 stood = p1.transform.position;
+		Step("1 Joy1Punch");
+		p2.transform.position = new Vector3(-3.0f, 0.0f, 0.0f);
+		Until(() => p1.IsInControl);
+		Assert.Equal(stood, p1.transform.position);
+		Assert.False(p2.IsPinned);
+		Until(() => p2.State == Character.PlayerState.Walking);
+	}
+
+	[Fact]
 	public void PinnedFighterBreaksThePinOnlyOnceItsTimeIsOver() {
 		StartMatch();
 		bool broken = false, won = false;
@@ -171,6 +184,8 @@ public class FightTests : Play {
 		Vector3 stood = p1.transform.position;
 		Step("1 Joy1Punch");
 		Until(() => p2.IsPinned && p2.IsInControl);
+		// Leaving the pin zone while held does not keep the pinner from being freed.
+		p2.transform.position = new Vector3(-3.0f, 0.0f, 0.0f);
 		// The pin gives one second more than the 3.2 s: a tap after 3.3 s does not break it.
 		Until(() => Time.fixedTime > fallen + 3.3f);
 		Step("1 Joy2Punch");

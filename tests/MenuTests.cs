@@ -37,10 +37,12 @@ public class MenuTests : Play {
 			Step(line);
 			Step("1");
 		}
+		// A held stick moves player 2's highlight once, from the last icon to the first.
+		Step("5 Joystick2XAxis=1");
 		Step("1 Joy2Punch");
 		Step("1");
 		GameController gc = Object.FindObjectOfType<GameController>();
 		Assert.Equal(fighters[1].name + "(Clone)", gc.Player1.name);
-		Assert.Equal(fighters[2].name + "(Clone)", gc.Player2.name);
+		Assert.Equal(fighters[0].name + "(Clone)", gc.Player2.name);
 	}
 }

@@ -233,9 +233,9 @@ namespace UnityEngine {
 			return co;
 		}
 
-		public void StopCoroutine(string methodName) {
+		public void StopAllCoroutines() {
 			foreach(Coroutine co in Host.coroutines) {
-				if(co.owner == this && co.method == methodName) {
+				if(co.owner == this) {
 					co.done = true;
 				}
 			}
