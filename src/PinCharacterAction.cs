@@ -97,7 +97,8 @@ public class PinCharacterAction : CharacterAction {
 		// The pinned fighter gets control back so its BreakPin action can read taps.
 		pinTarget.IsInControl = true;
 		
-		GameObject.Find("GameController").GetComponent<GameController>().StartPin(character, pinTarget);
+		GameController gameController = GameObject.Find("GameController").GetComponent<GameController>();
+		gameController.StartPin(character, pinTarget);
 
         // A new handler is added on every pin and removes itself once its own pin is broken; it
         // matches the target taken at the start, even if that has left the pin zone since.
@@ -107,10 +108,10 @@ public class PinCharacterAction : CharacterAction {
                 Debug.Log(this + "ok, you're free!");
                 character.transform.position = origPos;
                 _isActive = false;
-                GameObject.Find("GameController").GetComponent<GameController>().OnPinBroken -= onPinBroken;
+                gameController.OnPinBroken -= onPinBroken;
             }
         };
-        GameObject.Find("GameController").GetComponent<GameController>().OnPinBroken += onPinBroken;
+        gameController.OnPinBroken += onPinBroken;
 	}
 
 	protected override void Update() {
