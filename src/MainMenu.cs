@@ -17,8 +17,7 @@ public class MainMenu : MonoBehaviour {
 		this.ShowTitleScreen();
 
 		GameObject selectionsObj = new GameObject("MyCharacterSelections");
-		object nobj = selectionsObj.AddComponent<MyCharacterSelections>();
-		this.selections = nobj as MyCharacterSelections;
+		this.selections = selectionsObj.AddComponent<MyCharacterSelections>();
 	}
 
 	public void ShowTitleScreen() {
