@@ -62,7 +62,7 @@ public class GameController : MonoBehaviour {
 			{
 				// When no menu selections exist, fighters are taken in turn from
 				// availableCharacters. With three entries, players get entries 0 and 1.
-				prefab = this.availableCharacters[(i)%this.availableCharacters.Count];
+				prefab = this.availableCharacters[i % this.availableCharacters.Count];
 			}
 	
 			var character = Instantiate(prefab, spawnpoint.position, spawnpoint.rotation) as Character;
@@ -73,7 +73,7 @@ public class GameController : MonoBehaviour {
 				case 0:
 					_player1 = character;
 					break;
-				case (1):
+				case 1:
 					_player2 = character;
 					break;	
 			}
