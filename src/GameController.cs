@@ -36,7 +36,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void Start() {
-		var spawnPoints = FindObjectOfType(typeof(SpawnPoints)) as SpawnPoints;
+		var spawnPoints = FindObjectOfType<SpawnPoints>();
 		var spawnPointsTransform = spawnPoints.transform;
 
 		MyCharacterSelections selections = FindObjectOfType<MyCharacterSelections>();

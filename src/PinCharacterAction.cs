@@ -15,7 +15,7 @@ public class PinCharacterAction : CharacterAction {
 		// Only fighters that are already down become pin targets; leaving the zone clears the
 		// target only if it was that same fighter.
 		pinAttackCollider.OnTriggerEnterEvent += delegate(Collider obj) {
-			Character c = obj.GetComponent(typeof(Character)) as Character;
+			Character c = obj.GetComponent<Character>();
 
 			if(c && c.State == Character.PlayerState.OnGround) {
 				pinTarget = c;
@@ -24,7 +24,7 @@ public class PinCharacterAction : CharacterAction {
 		
 		pinAttackCollider.OnTriggerExitEvent += delegate(Collider obj) {
 			if(pinTarget) {
-				Character c = obj.GetComponent(typeof(Character)) as Character;
+				Character c = obj.GetComponent<Character>();
 				if(c == pinTarget) {
 					pinTarget = null;
 				}

@@ -198,10 +198,6 @@ namespace UnityEngine {
 			return gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type) {
-			return gameObject.GetComponent(type);
-		}
-
 		/// <summary>
 		/// This object first, then its children depth first; inactive objects are skipped.
 		/// </summary>
