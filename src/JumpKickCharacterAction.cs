@@ -5,7 +5,7 @@ public class JumpKickCharacterAction : CharacterAction {
 	public float damage;
 	public float impartImpactFactor;
 
-	protected HitZone punchAttackCollider;
+	protected HitZone kickAttackCollider;
 	
 	/// <summary>
 	/// Lets each kick hit only once even if the collider overlaps several times while the hit
@@ -17,9 +17,9 @@ public class JumpKickCharacterAction : CharacterAction {
 	}
 
 	void Start() {
-		punchAttackCollider = character.transform.FindChild("JumpKickAttackCollider").GetComponent<HitZone>();
-		punchAttackCollider.characterAction = this;
-		punchAttackCollider.gameObject.SetActive(false);
+		kickAttackCollider = character.transform.FindChild("JumpKickAttackCollider").GetComponent<HitZone>();
+		kickAttackCollider.characterAction = this;
+		kickAttackCollider.gameObject.SetActive(false);
 		
 		_hasHitSomething = false;
 	}
@@ -39,18 +39,18 @@ public class JumpKickCharacterAction : CharacterAction {
 			
 		yield return new WaitForSeconds(0.1f);
 			
-		punchAttackCollider.gameObject.SetActive(true);
+		kickAttackCollider.gameObject.SetActive(true);
 			
 		yield return new WaitForSeconds(0.1f);
 			
-		punchAttackCollider.gameObject.SetActive(false);
+		kickAttackCollider.gameObject.SetActive(false);
 			
 		yield return new WaitForSeconds(0.1f);
 	}
 	
 	public override bool EndAction()
 	{
-		punchAttackCollider.gameObject.SetActive(false);
+		kickAttackCollider.gameObject.SetActive(false);
 		
 		return base.EndAction();
 	}
