@@ -94,13 +94,13 @@ namespace UnityEngine {
 			go.components.Clear();
 			map[source] = go;
 			foreach(Component c in source.components) {
-				var k = (Component) c.MemberwiseClone();
-				var b = k as MonoBehaviour;
+				var clone = (Component) c.MemberwiseClone();
+				var b = clone as MonoBehaviour;
 				if(b != null) {
 					b.awoken = b.started = false;
 				}
-				go.components.Add(k);
-				map[c] = k;
+				go.components.Add(clone);
+				map[c] = clone;
 			}
 			foreach(Transform child in source.transform) {
 				CopyTree(child.gameObject, map);
